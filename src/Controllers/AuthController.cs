@@ -13,10 +13,8 @@ using CYVITIX.Service.Base.Services.Discovery;
 namespace CYVITIX.Guardian.Contract.Controllers
 {
     /// <summary>
-    /// The whole controller is anonymous because these calls are what obtain tokens; LogoutAsync
-    /// opts back into authorization.
+    /// The calls that obtain tokens need no authorization; only LogoutAsync asks for it.
     /// </summary>
-    [AllowAnonymous]
     public class AuthController : ApiController
     {
         private readonly IDiscoverableService<IAuthService> _authServiceDiscovery;
@@ -98,8 +96,7 @@ namespace CYVITIX.Guardian.Contract.Controllers
         }
 
         /// <summary>
-        /// Authorize overrides the class-level AllowAnonymous so only a signed-in caller can log
-        /// out.
+        /// Only a signed-in caller can log out.
         /// </summary>
         [Authorize]
         [HttpPost("logout")]
