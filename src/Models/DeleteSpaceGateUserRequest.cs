@@ -18,7 +18,7 @@ namespace CYVITIX.Guardian.Contract.Models
         [DataMember(Order = 3)]
         public string ZitadelUserId { get; set; } = string.Empty;
 
-        [DataMember(Order = 4)]
+        [DataMember(Order = 4, IsRequired = true)]
         public bool PersistToDatabase { get; set; } = true;
     }
 }
