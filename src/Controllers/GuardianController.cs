@@ -146,13 +146,13 @@ namespace CYVITIX.Guardian.Contract.Controllers
         /// </summary>
         /// <param name="grantType">Type of the grant.</param>
         /// <param name="clientId">The client identifier.</param>
-        /// <param name="cientSecret">The client secret.</param>
+        /// <param name="clientSecret">The client secret.</param>
         /// <param name="scope">The scope.</param>
         /// <param name="cancellationToken">The cancellation token.</param>
         [HttpPost("/connect/token")]
         [ProducesResponseType(typeof(ClientTokenResponse), 200)]
         [ProducesResponseType(typeof(ServiceNotAvaliableResponse), 503)]
-        public async Task<IActionResult> GetClientTokenAsync([FromForm(Name = "grant_type")] string grantType, [FromForm(Name = "client_id")] string clientId, [FromForm(Name = "client_secret")] string cientSecret, [FromForm(Name = "scope")] string scope, CancellationToken cancellationToken = default)
+        public async Task<IActionResult> GetClientTokenAsync([FromForm(Name = "grant_type")] string grantType, [FromForm(Name = "client_id")] string clientId, [FromForm(Name = "client_secret")] string clientSecret, [FromForm(Name = "scope")] string scope, CancellationToken cancellationToken = default)
         {
             var serviceClient = await _guardianServiceDiscovery.GetServiceAsync(cancellationToken).ConfigureAwait(false);
             if (serviceClient == null)
@@ -169,7 +169,7 @@ namespace CYVITIX.Guardian.Contract.Controllers
             {
                 GrantType = grantType,
                 ClientId = clientId,
-                ClientSecret = cientSecret,
+                ClientSecret = clientSecret,
                 Scope = scope ?? string.Empty
             };
 
@@ -189,7 +189,7 @@ namespace CYVITIX.Guardian.Contract.Controllers
         /// </summary>
         /// <param name="grantType">Type of the grant.</param>
         /// <param name="clientId">The client identifier.</param>
-        /// <param name="cientSecret">The client secret.</param>
+        /// <param name="clientSecret">The client secret.</param>
         /// <param name="scope">The scope.</param>
         /// <param name="orgId">The organization identifier.</param>
         /// <param name="email">The email.</param>
@@ -200,7 +200,7 @@ namespace CYVITIX.Guardian.Contract.Controllers
         [HttpPost("/connect/openctitoken")]
         [ProducesResponseType(typeof(OpenCTIClientTokenResponse), 200)]
         [ProducesResponseType(typeof(ServiceNotAvaliableResponse), 503)]
-        public async Task<IActionResult> GetOpenCTIClientTokenAsync([FromForm(Name = "grant_type")] string grantType, [FromForm(Name = "client_id")] string clientId, [FromForm(Name = "client_secret")] string cientSecret, [FromForm(Name = "scope")] string scope, [FromForm(Name = "org_id")] string orgId, [FromForm(Name = "email")] string email, [FromForm(Name = "instance_url")] string instanceUrl, [FromForm(Name = "remote_id")] string remoteId, [FromForm(Name = "package_version")] string packageVersion, CancellationToken cancellationToken = default)
+        public async Task<IActionResult> GetOpenCTIClientTokenAsync([FromForm(Name = "grant_type")] string grantType, [FromForm(Name = "client_id")] string clientId, [FromForm(Name = "client_secret")] string clientSecret, [FromForm(Name = "scope")] string scope, [FromForm(Name = "org_id")] string orgId, [FromForm(Name = "email")] string email, [FromForm(Name = "instance_url")] string instanceUrl, [FromForm(Name = "remote_id")] string remoteId, [FromForm(Name = "package_version")] string packageVersion, CancellationToken cancellationToken = default)
         {
             var serviceClient = await _guardianServiceDiscovery.GetServiceAsync(cancellationToken).ConfigureAwait(false);
             if (serviceClient == null)
@@ -215,7 +215,7 @@ namespace CYVITIX.Guardian.Contract.Controllers
             {
                 GrantType = grantType,
                 ClientId = clientId,
-                ClientSecret = cientSecret,
+                ClientSecret = clientSecret,
                 Scope = scope ?? string.Empty,
                 OrganizationId = orgId ?? string.Empty,
                 Email = email ?? string.Empty,

@@ -44,7 +44,7 @@ namespace CYVITIX.Guardian.Contract.Controllers
         public async Task<IActionResult> GetSFClientTokenAsync(
             [FromForm(Name = "grant_type")] string grantType,
             [FromForm(Name = "client_id")] string clientId,
-            [FromForm(Name = "client_secret")] string cientSecret,
+            [FromForm(Name = "client_secret")] string clientSecret,
             [FromForm(Name = "scope")] string scope,
             [FromForm(Name = "org_id")] string orgId,
             [FromForm(Name = "email")] string? email,
@@ -72,7 +72,7 @@ namespace CYVITIX.Guardian.Contract.Controllers
             {
                 GrantType = grantType,
                 ClientId = clientId,
-                ClientSecret = cientSecret,
+                ClientSecret = clientSecret,
                 Scope = scope ?? string.Empty,
                 OrganizationId = orgId ?? string.Empty,
                 Email = email ?? string.Empty,
